@@ -1,5 +1,5 @@
-using ObmeLia.Configuration;
-using ObmeLia.Health;
+using DuoDeviceHealthLibrary.Configuration;
+using DuoDeviceHealthLibrary.Health;
 
 using Fluxor;
 

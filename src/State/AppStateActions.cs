@@ -1,5 +1,5 @@
-using ValnovanDeviceHealthLibrary.Configuration;
-using ValnovanDeviceHealthLibrary.Health;
+using DuoDeviceHealthLibrary.Configuration;
+using DuoDeviceHealthLibrary.Health;
 
 namespace AgentDetectionUtility.State
 {

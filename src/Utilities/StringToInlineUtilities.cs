@@ -1,6 +1,6 @@
 using AgentDetectionUtility.Services;
 using CommunityToolkit.Mvvm.DependencyInjection;
-using ValnovanDeviceHealthLibrary.Logging;
+using DuoDeviceHealthLibrary.Logging;
 using Microsoft.Extensions.DependencyInjection;
 using System.Diagnostics;
 using System.Runtime.Versioning;

@@ -5,7 +5,7 @@ using AgentDetectionUtility.State;
 
 using CommunityToolkit.Mvvm.ComponentModel;
 
-using ObmeLia.Utilities.Services;
+using DuoDeviceHealthLibrary.Utilities.Services;
 
 using Microsoft.Extensions.DependencyInjection;
 

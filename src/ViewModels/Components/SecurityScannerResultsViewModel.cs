@@ -1,6 +1,6 @@
 using AgentDetectionUtility.State;
 using CommunityToolkit.Mvvm.ComponentModel;
-using ValnovanDeviceHealthLibrary.Health;
+using DuoDeviceHealthLibrary.Health;
 using Microsoft.Extensions.DependencyInjection;
 using System.Collections.ObjectModel;
 using System.Runtime.Versioning;

@@ -41,6 +41,14 @@ public class ServicesChipInput : ChipInput
         return null;
     }
 
+    /// <summary>
+    /// A picked service fills in its service name, the name a definition requires.
+    /// </summary>
+    protected override string GetSuggestionKey(object suggestion)
+    {
+        return suggestion is IServiceController suggestedService ? suggestedService.ServiceName : string.Empty;
+    }
+
     protected override bool ShouldDisplaySuggestion(object suggestion, string inputText)
     {
         if (suggestion is IServiceController suggestedService)

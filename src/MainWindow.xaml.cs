@@ -1,0 +1,12 @@
+using System.Windows;
+
+namespace AgentDetectionUtility
+{
+    public partial class MainWindow : Window
+    {
+        public MainWindow()
+        {
+            InitializeComponent();
+        }
+    }
+}

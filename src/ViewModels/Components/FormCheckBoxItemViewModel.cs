@@ -1,0 +1,10 @@
+using CommunityToolkit.Mvvm.ComponentModel;
+
+namespace AgentDetectionUtility.ViewModels.Components
+{
+    public partial class FormCheckBoxItemViewModel : ValidatedBaseViewModel
+    {
+        [ObservableProperty]
+        private bool _isChecked;
+    }
+}
