@@ -50,7 +50,7 @@ namespace AgentDetectionUtility.Services
                     {
                         Dismiss();
                     }
-                });
+                }, TaskScheduler.Default);
             }
         }
     }
