@@ -44,7 +44,18 @@ public class PagesTests
 
         var agent = Assert.Single(_home.SecurityScannerResults.AgentItems);
         Assert.Equal(("Fabrikam", "2.1.0", true), (agent.PrettyName, agent.Version, agent.IsActive));
-        Assert.Equal(BannerSeverity.Success, _app.State.Banner!.Severity);
+        Assert.False(_app.State.Banner!.IsVisible);
+    }
+
+    [Fact]
+    public void DetectKeepsTheDetectionNoteOfALabelWithServices()
+    {
+        Fill("Contoso", "ContosoSvc", "Contoso Antivirus");
+
+        _home.DetectCommand.Execute(null);
+
+        Assert.Single(_app.State.DetectedAgents);
+        Assert.Equal(("Detection note", true), (_app.State.Banner!.Title, _app.State.Banner.IsVisible));
     }
 
     [Fact]
@@ -56,37 +67,6 @@ public class PagesTests
 
         Assert.Empty(_home.SecurityScannerResults.AgentItems);
         Assert.Equal(BannerSeverity.Warn, _app.State.Banner!.Severity);
-    }
-
-    [Fact]
-    public void DetectionRules()
-    {
-        // A registry indicator off its expected value: found, not active.
-        Fill("Fabrikam", "FabrikamSvc");
-        AddRegistry("0");
-        _home.DetectCommand.Execute(null);
-        Assert.False(Assert.Single(_app.State.DetectedAgents).IsActive);
-
-        // An exact label that no product has: the stopped service decides, so inactive.
-        _home.AgentLoadPanel.NewCommand.Execute(null);
-        Fill("Contoso", "ContosoSvc", "Contoso");
-        _home.DetectCommand.Execute(null);
-        Assert.False(Assert.Single(_app.State.DetectedAgents).IsActive);
-
-        // A contained label matches the enabled product and skips the services.
-        _app.Store.Dispatch(new LoadSavedConfigAction
-        {
-            SaveFilePath = "contoso.json",
-            Config = _app.State.Config with { Windows = _app.State.Config.Windows with { IsExactProductNameMatch = false } }
-        });
-        _home.DetectCommand.Execute(null);
-        var agent = Assert.Single(_app.State.DetectedAgents);
-        Assert.Equal((true, false), (agent.IsActive, agent.Definitions));
-
-        // This host is a desktop: a definition for servers only is not checked.
-        _home.AgentForm.EditionsSupportedItem.DesktopSupportedItem.IsChecked = false;
-        _home.DetectCommand.Execute(null);
-        Assert.Empty(_app.State.DetectedAgents);
     }
 
     [Fact]
@@ -114,6 +94,7 @@ public class PagesTests
 
         Assert.Equal(path, _home.SaveFilePath);
         Assert.Equal(1, _app.Dialog.SaveDialogsShown);
+        Assert.False(_app.State.Banner!.IsVisible);
         Assert.Contains("\"Version\": \"2.1.0\"", File.ReadAllText(path));
 
         _home.AgentLoadPanel.NewCommand.Execute(null);

@@ -76,10 +76,6 @@ namespace AgentDetectionUtility.ViewModels.Pages
             {
                 _bannerService.ShowWarning("No agent detected", $"{config.PrettyName} was not found on this machine.");
             }
-            else
-            {
-                _bannerService.ShowSuccess("Agent detected", $"{config.PrettyName} was found on this machine.");
-            }
         }
 
         [RelayCommand]
@@ -106,8 +102,6 @@ namespace AgentDetectionUtility.ViewModels.Pages
             {
                 await _agentConfigFileService.Save(filePath, state.Config, state.DetectedAgents);
             }
-
-            _bannerService.ShowSuccess("Definition saved", filePath);
         }
     }
 }
