@@ -42,12 +42,18 @@ public class BaseViewModel : ObservableRecipient
     }
 
     /// <summary>
-    /// Logs an error message with the type name of the current object.
+    /// Logs an error message with the type name of the current object, unless in design mode.
     /// </summary>
     protected void LogErrorIfNotDesignMode()
     {
         // Meant to be called from constructors that exist only for the designer, to log when one
         // is used at run time.
+#if WINDOWS
+        if (System.ComponentModel.DesignerProperties.GetIsInDesignMode(new System.Windows.DependencyObject()))
+        {
+            return;
+        }
+#endif
         _logger.Error($"Parameterless constructor for {GetType()} should only be used in design mode");
     }
 }
