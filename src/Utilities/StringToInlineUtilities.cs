@@ -112,7 +112,7 @@ namespace AgentDetectionUtility.Utilities
                 {
                     // A failure is reported in a banner and logged rather than rethrown out of the
                     // navigation event.
-                    Ioc.Default.GetRequiredService<IBannerService>().ShowError("Link error", "Unable to open the link.", true, 8000);
+                    Ioc.Default.GetRequiredService<IBannerService>().ShowError("Link error", "Unable to open the link.", true, Configuration.Constants.Banner.DefaultBannerCloseTimeInMs);
                     _logger.Error("Failed to open URL", ex);
                 }
             };

@@ -141,7 +141,7 @@ namespace AgentDetectionUtility.ViewModels.Components
             {
                 if (!noServices || !noRegistryKeys)
                 {
-                    _bannerService.ShowWarning("Detection note", "A matched Security center label will skip service and registry checks.", true, 8000);
+                    _bannerService.ShowWarning("Detection note", "A matched Security center label will skip service and registry checks.", true, Configuration.Constants.Banner.DefaultBannerCloseTimeInMs);
                 }
             }
 

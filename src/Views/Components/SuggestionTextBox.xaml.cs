@@ -26,7 +26,7 @@ public partial class SuggestionTextBox : TextBox
             nameof(SuggestionsMaxHeight),
             typeof(int),
             typeof(SuggestionTextBox),
-            new PropertyMetadata(70));
+            new PropertyMetadata(Configuration.Constants.SuggestionBox.DefaultSuggestionsMaxHeight));
 
     private bool _adornerLoaded;
 
