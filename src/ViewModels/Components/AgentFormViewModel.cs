@@ -202,10 +202,10 @@ namespace AgentDetectionUtility.ViewModels.Components
         {
             // Only the first result naming the member is used, so a field shows one message even
             // if several rules fail.
-            var pnvr = GetValidationResult(results, memberName);
-            if (pnvr != null)
+            var validationResult = GetValidationResult(results, memberName);
+            if (validationResult != null)
             {
-                setValidationMessage.Invoke(pnvr.ErrorMessage);
+                setValidationMessage.Invoke(validationResult.ErrorMessage);
                 return false;
             }
             return true;

@@ -44,7 +44,7 @@ namespace AgentDetectionUtility.ViewModels.Components
             var agentPrettyName = _store.GetState().Config.PrettyName;
             foreach (var agent in appState.DetectedAgents)
             {
-                var view = new SecurityAgent(
+                var displayedAgent = new SecurityAgent(
                     agentPrettyName,
                     agent.Version,
                     agent.IsActive,
@@ -52,7 +52,7 @@ namespace AgentDetectionUtility.ViewModels.Components
                     agent.Definitions,
                     agent.ToStringOverride
                 );
-                AgentItems.Add(view);
+                AgentItems.Add(displayedAgent);
             }
         }
     }
