@@ -34,8 +34,7 @@ namespace AgentDetectionUtility.Converters
             catch (Exception ex)
             {
                 _logger.Error("Failed to generate Inlines from source text, displaying raw text", ex);
-                var text = new Run(strVal);
-                return new List<Inline> { text };
+                return new List<Inline> { new Run(strVal) };
             }
         }
 

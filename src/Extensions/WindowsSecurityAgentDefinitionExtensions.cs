@@ -32,7 +32,7 @@ namespace AgentDetectionUtility.Extensions
                     ExpectedValue = r.ExpectedValue
                 }).ToList() ?? new List<WindowsSecurityAgentConfig.RegistryStatusIndicatorConfig>();
 
-            var windowsSecurityAgentConfig = new WindowsSecurityAgentConfig
+            return new WindowsSecurityAgentConfig
             {
                 ApiLabel = definition.ApiLabel,
                 PrettyName = definition.PrettyName,
@@ -48,8 +48,6 @@ namespace AgentDetectionUtility.Extensions
                     VersionsRetriever = ConvertToVersionsRetrieverConfig(definition.VersionsRetriever),
                 }
             };
-
-            return windowsSecurityAgentConfig;
         }
 
         private static WindowsSecurityAgentConfig.WindowsVersionsRetrieverConfig ConvertToVersionsRetrieverConfig(
